@@ -17,7 +17,7 @@ using AspenTech.AspenPlus.MMControls.Plotting;
 using AspenTech.AspenCxs;
 using AspenTech.AspenCxs.CxsViewModel;
 using AspenTech.Adb.AdsAccessor;
-using Microsoft.Practices.Unity;
+using Unity;
 using AspenTech.Adb.Interfaces;
 using System.Runtime.InteropServices;
 using AspenTech.AspenPlus.Happ;
