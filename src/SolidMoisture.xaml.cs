@@ -12,7 +12,7 @@ namespace WpfPLDryerBatch
 	/// <summary>
 	/// Interaction logic for SolidMoisture.xaml
 	/// </summary>
-	[System.Runtime.InteropServices.ProgId("WpfPLDryerBatch.VaporTemperature")]
+	[System.Runtime.InteropServices.ProgId("WpfPLDryerBatch.SolidMoisture")]
 	public partial class SolidMoisture : UserControl, IRibbonPlotWizardType, IPlotWizardTemplate
 	{
 		private string _currentTempUnit = string.Empty;

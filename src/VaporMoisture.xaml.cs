@@ -19,7 +19,7 @@ namespace WpfPLDryerBatch
     /// <summary>
     /// Interaction logic for VaporMoisture.xaml
     /// </summary>
-    [ProgId("WpfPLDryerBatch.VaporTemperature")]
+    [ProgId("WpfPLDryerBatch.VaporMoisture")]
     public partial class VaporMoisture : UserControl, IRibbonPlotWizardType, IPlotWizardTemplate
     {
         #region Private variables
