@@ -211,7 +211,7 @@ namespace WpfPLDryerBatch
             if (node != null)
             {
                 CxsCase cas = node.Case;
-                string path = node.Path + ".Input.NSTAGE";
+                string path = node.Path.TrimEnd('.') + ".Input.NSTAGE";
                 if (cas.BatchGet(path, "value") != null)
                 {
                     // The cast expects the stored value to be a boxed Int32.
