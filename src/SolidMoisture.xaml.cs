@@ -60,7 +60,7 @@ namespace WpfPLDryerBatch
 
 		public void SetCaption(ref string caption)
 		{
-			caption = WpfPLBatchSepResources.Temperature;
+			caption = WpfPLDryerResources.SolidMoisture;
 		}
 		public void SetDefaultHeight(ref double defaultHeight)
 		{

@@ -77,7 +77,7 @@ namespace WpfPLDryerBatch
         #region IPlotWizardTemplate Members
         public void SetCaption(ref string caption)
         {
-            caption = WpfPLBatchSepResources.Temperature;
+            caption = WpfPLDryerResources.TotalEvaporationRate;
         }
 
         /// <summary>

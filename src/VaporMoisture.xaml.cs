@@ -79,7 +79,7 @@ namespace WpfPLDryerBatch
 
         public void SetCaption(ref string caption)
         {
-            caption = WpfPLBatchSepResources.Temperature;
+            caption = WpfPLDryerResources.VaporMoisture;
         }
 
         public void SetDefaultHeight(ref double defaultHeight)
