@@ -206,7 +206,7 @@ namespace WpfPLDryerBatch
         /// <summary>
         /// Error codes: 1 means no node and 2 means no plot object. Data is filled only when a Cxs
         /// node was assigned beforehand. A plot that is not an AdhocPlot or has no container
-        /// returns early and leaves ierror as the caller passed it.
+        /// then returns early with 2, as it can hold no data.
         /// </summary>
         void IRibbonPlotWizardType.Context(object HNode, ref object HWizardPlot, ref int ierror)
         {
@@ -226,6 +226,7 @@ namespace WpfPLDryerBatch
                 AdhocPlot plot = HWizardPlot as AdhocPlot;
                 if (plot == null || plot.UnityContainer == null)
                 {
+                    ierror = 2;
                     return;
                 }
 
