@@ -110,6 +110,7 @@ namespace WpfPLDryerBatch
          StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(PWR_RESOURCE_TEXT));
          _lspwrTypes.Clear();
          _pwrParser.ParsePwrFile(sr, ref _lspwrTypes);
+         sr.Dispose();
          _dicTagIdToPlotType = new Dictionary<string, IRibbonPlotWizardType>();
          IRibbonPlotWizardType ribbonPlotWizard;
          int count = _lspwrTypes.Count;
