@@ -311,7 +311,6 @@ namespace WpfPLDryerBatch
             CxsNode curNode = _nodeCxs as CxsNode;
             if (curNode != null)
             {
-                CxsCase curCase = curNode.Case;
                 string strPath = curNode.Path;
 
                 // Only one trailing dot is checked for here, but TrimEnd removes every trailing

@@ -91,7 +91,6 @@ namespace WpfPLDryerBatch
 
          if (_imgBitmap == null)
          {
-            var _asm = Assembly.GetExecutingAssembly();
             const string CUSTOM_PLOT_RESOURCE_IMG = "WpfPLDryerBatch.Images.Custom1Plot.ico";
 
             Stream stream = Assembly.GetExecutingAssembly().GetManifestResourceStream(CUSTOM_PLOT_RESOURCE_IMG);
@@ -252,7 +251,6 @@ namespace WpfPLDryerBatch
          CxsNode n = _nodeCxs as CxsNode;
          if (n != null)
          {
-            CxsCase c = n.Case;
             string path = n.Path;
 
             // Paths can end with a dot, which would otherwise remain after the prefixes are

@@ -75,7 +75,6 @@ namespace WpfPLDryerBatch
             InitializeComponent(); _bHasInputDialog = false;
              if (_imgBitmap == null)
             {
-                Assembly a = System.Reflection.Assembly.GetExecutingAssembly();
                 Stream iconStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WpfPLDryerBatch.Images.temp.ico");
                 _imgBitmap = new System.Drawing.Bitmap(iconStream);
             }

@@ -216,7 +216,6 @@ namespace WpfPLDryerBatch
 			// Any node that is not a CxsNode, including null, gives an empty block ID.
 			if (this._nodeCxs is AspenTech.AspenCxs.CxsNode)
 			{
-				var scase = (this._nodeCxs as AspenTech.AspenCxs.CxsNode).Case;
 				var sPath = (this._nodeCxs as AspenTech.AspenCxs.CxsNode).Path;
 				// Trailing dots are removed before the prefix segments are stripped, so a path
 				// ending in "." still yields a bare block ID.

@@ -26,7 +26,6 @@ namespace WpfPLDryerBatch
             // construction from the embedded resource.
             if (this._imgBitmap == null)
             {
-                Assembly executingAssembly = Assembly.GetExecutingAssembly();
                 Stream manifestResourceStream = Assembly.GetExecutingAssembly().GetManifestResourceStream("WpfPLDryerBatch.Images.temp.ico");
                 // Throws if the resource name does not match an embedded resource, because the
                 // stream would be null.
@@ -173,7 +172,6 @@ namespace WpfPLDryerBatch
             // replaced with an empty string.
             if (node != null)
             {
-                AspenTech.AspenCxs.CxsCase cc = node.Case;
                 string path = node.Path;
                 // Trailing dots are removed before prefix stripping so the id has no dangling
                 // separator.

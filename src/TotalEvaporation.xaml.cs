@@ -61,7 +61,6 @@ namespace WpfPLDryerBatch
 
             if (_imgBitmap == null)
             {
-                Assembly assembly = Assembly.GetExecutingAssembly();
                 // Reads the icon from an embedded resource; the name must match the assembly's
                 // default namespace and folder, or the stream is null and the Bitmap constructor
                 // throws.
@@ -243,7 +242,6 @@ namespace WpfPLDryerBatch
             CxsNode nodeCxs = _nodeCxs as CxsNode;
             if (nodeCxs != null)
             {
-                CxsCase cxsCase = nodeCxs.Case;
                 string sPath = nodeCxs.Path;
 
                 // Trailing dots are removed before the prefixes are stripped, so a path like

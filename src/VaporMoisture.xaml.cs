@@ -64,7 +64,6 @@ namespace WpfPLDryerBatch
             // bitmap's lifetime.
             if (_imgBitmap == null)
             {
-                var ass = Assembly.GetExecutingAssembly();
                 var res = Assembly.GetExecutingAssembly().GetManifestResourceStream("WpfPLDryerBatch.Images.temp.ico");
                 // If the resource is missing, GetManifestResourceStream returns null and the
                 // Bitmap constructor throws, so construction fails.
@@ -256,7 +255,6 @@ namespace WpfPLDryerBatch
             var nodeCxs = _nodeCxs as CxsNode;
             if (nodeCxs != null)
             {
-                CxsNode case1 = nodeCxs.Case;
                 string nodePathTrim = nodeCxs.Path;
                 // Trailing dots are removed before the prefixes are stripped, so a path ending in
                 // "." still gives a bare block name.

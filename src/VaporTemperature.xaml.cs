@@ -232,7 +232,6 @@ namespace WpfPLDryerBatch
             var node = _nodeCxs as CxsNode;
             if (node != null)
             {
-                CxsCase cas = node.Case;
                 string path = node.Path;
                 // The trailing dot is trimmed first so it does not stay on the id.
                 path = path.TrimEnd('.');
