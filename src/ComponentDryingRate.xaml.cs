@@ -242,8 +242,7 @@ namespace WpfPLDryerBatch
                     var validUnits = _mvarControlContext.Pot.T.ValidValues("units");
                     foreach (var unit in validUnits)
                     {
-                        string sUnit = (string)unit;
-                        OptionList.Add(sUnit);
+                        OptionList.Add((string)unit);
                     }
                     return OptionList;
                 }
@@ -470,7 +469,7 @@ namespace WpfPLDryerBatch
                 CurveList.SetSelectedCurves(list);
             }
 
-            e.CanExecute = selectedCurveCount == 0 ? false : true;
+            e.CanExecute = selectedCurveCount != 0;
         }
 
         private void ExecuteCancelCommand(object sender, ExecutedRoutedEventArgs e)

@@ -466,7 +466,7 @@ namespace WpfPLDryerBatch
              .ToList();
          if (sourcePath.Count > 0)
          {
-            StringBuilder nodeBuilder = new StringBuilder($"Flowsheet");
+            StringBuilder nodeBuilder = new StringBuilder("Flowsheet");
             if (sourcePath.Count == 1)
             {
                nodeBuilder.Append($".Blocks.{sourcePath[0]}");
@@ -478,7 +478,7 @@ namespace WpfPLDryerBatch
                   if (i != sourcePath.Count - 1)
                   {
                      nodeBuilder.Append($".Blocks.{sourcePath[i]}");
-                     nodeBuilder.Append($".SubFlowsheets.Simulation");
+                     nodeBuilder.Append(".SubFlowsheets.Simulation");
                   }
                   else
                   {
@@ -487,7 +487,7 @@ namespace WpfPLDryerBatch
                }
             }
             // Only the first profile entry (#0) is read.
-            nodeBuilder.Append($".VarListTimeProfile.profileList.#0.VarList");
+            nodeBuilder.Append(".VarListTimeProfile.profileList.#0.VarList");
             IAdbTop adbTop = SystemEnvironment.GetActiveDocAdbTop();
             IAccessor accessor = new Accessor();
             accessor.Attach(adbTop);
@@ -587,7 +587,7 @@ namespace WpfPLDryerBatch
          }
          // OK stays disabled until at least one curve is checked, so GetConfigString never
          // receives an empty list from OK.
-         e.CanExecute = _selCount == 0 ? false : true;
+         e.CanExecute = _selCount != 0;
       }
 
       private void ExecuteCancelCommand(object sender, ExecutedRoutedEventArgs e)

@@ -107,7 +107,7 @@ namespace WpfPLDryerBatch
          const string PWR_RESOURCE_TEXT = "WpfPLDryerBatch.Text.DryerBatchpwr.txt";
          // The resource name must match the embedded file's namespace and folder path exactly; if
          // it does not, the stream is null and the constructor throws.
-         StreamReader sr = new StreamReader(Assembly.GetExecutingAssembly().GetManifestResourceStream(PWR_RESOURCE_TEXT));
+         StreamReader sr = new StreamReader(_asm.GetManifestResourceStream(PWR_RESOURCE_TEXT));
          _lspwrTypes.Clear();
          _pwrParser.ParsePwrFile(sr, ref _lspwrTypes);
          sr.Dispose();

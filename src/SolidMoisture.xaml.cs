@@ -27,7 +27,7 @@ namespace WpfPLDryerBatch
 		private PlotwizardHelper _help = new PlotwizardHelper();
 		private string _VarNames;
 		private bool _bCheckDataOnly;
-		private string sProfilePlot = ("TimePlot");
+		private string sProfilePlot = "TimePlot";
 		private string _sTitle = string.Empty;
 		private string _sYAxisName = string.Empty;
 
@@ -89,7 +89,7 @@ namespace WpfPLDryerBatch
 		{
 			get
 			{
-				return (WpfPLDryerResources.TooltipHeaderForRibbonItem_SolidMoisture);
+				return WpfPLDryerResources.TooltipHeaderForRibbonItem_SolidMoisture;
 			}
 		}
 		#endregion
@@ -206,7 +206,7 @@ namespace WpfPLDryerBatch
 		{
 			if (sFieldName.CompareTo(_tempUnitFieldId) == 0)
 			{
-				this._currentTempUnit = sValue as String;
+				this._currentTempUnit = sValue;
 			}
 		}
 
@@ -337,10 +337,10 @@ namespace WpfPLDryerBatch
 			}
 			ierror = 2;
 			this._context = HNode as AspenTech.AspenPlus.Happ.IHNode;
-			if (this._context == null) { return; };
+			if (this._context == null) { return; }
 			ierror = 3;
 			this._wizardPlot = HWizardPlot as AspenTech.AspenPlus.Happ.IHWizardPlot;
-			if (this._wizardPlot == null) { return; };
+			if (this._wizardPlot == null) { return; }
 			GetConfigString();
 			ierror = 0;
 		}
@@ -357,7 +357,7 @@ namespace WpfPLDryerBatch
 		/// </summary>
 		private void SetVariables()
 		{
-			this._VarNames = ("MOISOLOUT");
+			this._VarNames = "MOISOLOUT";
 		}
 		#endregion
 	}

@@ -204,9 +204,9 @@ namespace WpfPLDryerBatch
             // IHNode, 3 when HWizardPlot is not an IHWizardPlot, and 0 only once the config string
             // is built.
             if (HWizardPlot == null || HNode == null) { ierror = 1; return; } ierror = 2;
-            this._context = (HNode as IHNode);
+            this._context = HNode as IHNode;
             if (this._context == null) return; ierror = 3;
-            this._wizardPlot = (HWizardPlot as IHWizardPlot);
+            this._wizardPlot = HWizardPlot as IHWizardPlot;
             // The config string is built only here, after a valid context and plot are attached.
             // Before this call GetConfigData returns an empty string.
             if (this._wizardPlot == null) return; this.GetConfigString(); ierror = 0;

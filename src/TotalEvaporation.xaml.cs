@@ -182,8 +182,7 @@ namespace WpfPLDryerBatch
                     dynamic units = _mvarControlContext.Pot.T.ValidValues("units");
                     foreach (var unit in units)
                     {
-                        string ss = (string)unit;
-                        list.Add(ss);
+                        list.Add((string)unit);
                     }
                     return list;
                 }

@@ -203,8 +203,7 @@ namespace WpfPLDryerBatch
                     var ret = _mvarControlContext.Pot.T.ValidValues("units");
                     foreach (var item in ret)
                     {
-                        var s = (string)item;
-                        list.Add(s);
+                        list.Add((string)item);
                     }
                     return list;
                 }

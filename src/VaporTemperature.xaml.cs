@@ -73,7 +73,7 @@ namespace WpfPLDryerBatch
             // always loaded from the embedded resource.
             if (_imgBitmap == null)
             {
-                Assembly asm = System.Reflection.Assembly.GetExecutingAssembly();
+                Assembly asm = Assembly.GetExecutingAssembly();
                 // The resource name must match the assembly's default namespace plus folder and
                 // file name, or s is null and creating the Bitmap fails.
                 Stream s = asm.GetManifestResourceStream("WpfPLDryerBatch.Images.temp.ico");
@@ -165,8 +165,7 @@ namespace WpfPLDryerBatch
                     // foreach cast throw.
                     foreach (string option in validValues)
                     {
-                        string uopt = option;
-                        unitOptions.Add(uopt);
+                        unitOptions.Add(option);
                     }
                     return unitOptions;
                 }
