@@ -31,15 +31,15 @@ namespace WpfPLDryerBatch
 		private string _sTitle = string.Empty;
 		private string _sYAxisName = string.Empty;
 
-		string _uniqueId = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.SolidMoisture_ID;
-		private readonly string _tempUnitFieldId = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.SolidMoisture;
-		private readonly string _stageOnFieldId = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.Stage_number_on;
-		private readonly string _stageOrderFieldId = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.Stage_numbering_order;
+		string _uniqueId = WpfPLDryerResources.SolidMoisture_ID;
+		private readonly string _tempUnitFieldId = WpfPLDryerResources.SolidMoisture;
+		private readonly string _stageOnFieldId = WpfPLDryerResources.Stage_number_on;
+		private readonly string _stageOrderFieldId = WpfPLDryerResources.Stage_numbering_order;
 
-		private readonly string _yAxis = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.Y_axis;
-		private readonly string _xAxis = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.X_axis;
-		private readonly string _ascending = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.Ascending;
-		private readonly string _descending = global::AspenTech.AspenPlus.Localization.WpfPlotWizards.WpfPLDryerResources.Descending;
+		private readonly string _yAxis = WpfPLDryerResources.Y_axis;
+		private readonly string _xAxis = WpfPLDryerResources.X_axis;
+		private readonly string _ascending = WpfPLDryerResources.Ascending;
+		private readonly string _descending = WpfPLDryerResources.Descending;
 
 		public SolidMoisture()
 		{
