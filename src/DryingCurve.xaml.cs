@@ -84,7 +84,7 @@ namespace WpfPLDryerBatch
         /// Must run after _unityContainer is set, because the units provider is resolved from it.
         /// It attaches to the document that is active at the time of the call.
         /// </summary>
-        private void ConfigAsdAccessor()
+        private void ConfigAdsAccessor()
         {
             adbTop = SystemEnvironment.GetActiveDocAdbTop();
             accessorTop = new Accessor();
@@ -229,12 +229,12 @@ namespace WpfPLDryerBatch
                     return;
                 }
 
-                // Set before ConfigAsdAccessor, which resolves from this container.
+                // Set before ConfigAdsAccessor, which resolves from this container.
                 _unityContainer = plot.UnityContainer;
-                ConfigAsdAccessor();
+                ConfigAdsAccessor();
 
                 if (plot != null)
-                    Updata(plot);
+                    UpdateData(plot);
 
                 HWizardPlot = plot;
             }
@@ -246,7 +246,7 @@ namespace WpfPLDryerBatch
         /// The independent axis is set first, then a single dependent series. Both read the same
         /// profile, so entry i lines up with x and y.
         /// </summary>
-        private void Updata(AdhocPlot PlotValues)
+        private void UpdateData(AdhocPlot PlotValues)
         {
 
             PlotValues.isAdsPlot = true;
@@ -265,10 +265,10 @@ namespace WpfPLDryerBatch
 
             List<List<PlotVariableDescriptor>> selections = new List<List<PlotVariableDescriptor>>();
 
-            List<PlotVariableDescriptor> selection3 = new List<PlotVariableDescriptor>();
+            List<PlotVariableDescriptor> dependentSelection = new List<PlotVariableDescriptor>();
 
-            PlotVariablesFromSelection(selection3,"TOTEVARATE",WpfPLDryerResources.UnitField);
-            selections.Add(selection3);
+            PlotVariablesFromSelection(dependentSelection,"TOTEVARATE",WpfPLDryerResources.UnitField);
+            selections.Add(dependentSelection);
 
 
             PlotValues.SetDependentVariable(selections, new List<string> { "TOTEVARATE" });
@@ -291,17 +291,17 @@ namespace WpfPLDryerBatch
             // For a subobject such as a stream, the profile belongs to the owning block. When no
             // parent is found, the node is taken to be the block itself.
             string parentBlockPath = GetParentBlockPath(node.Path);
-            string xmlString = string.Empty;
+            string profilePath = string.Empty;
             if (!string.IsNullOrEmpty(parentBlockPath))
             {
-                xmlString = GetAdsProfilePath(parentBlockPath);
+                profilePath = GetAdsProfilePath(parentBlockPath);
 
             }
             else
             {
-                xmlString = GetAdsProfilePath(node.Path);
+                profilePath = GetAdsProfilePath(node.Path);
             }
-            var adsElement = accessorTop.ObjectAtPath(null, xmlString);
+            var adsElement = accessorTop.ObjectAtPath(null, profilePath);
             int number = accessorTop.NumberOfChildren(adsElement);
 
             // Profile entries are addressed by 1-based child index, so the loop runs from 1
@@ -309,28 +309,28 @@ namespace WpfPLDryerBatch
             for (int i = 1; i <= number; i++)
             {
 
-                string ensemblePath1 = string.Format("{0}.{1}.VarList.{2}.VarValue", xmlString, i, key);
-                var element1 = accessorTop.ObjectAtPath(null, ensemblePath1);
-                string displayUnits1 = element1 != null ? adbUnitsProvider.GetDefaultDisplayUnits(element1.unitrow) : string.Empty;
+                string ensemblePath = string.Format("{0}.{1}.VarList.{2}.VarValue", profilePath, i, key);
+                var element = accessorTop.ObjectAtPath(null, ensemblePath);
+                string displayUnits = element != null ? adbUnitsProvider.GetDefaultDisplayUnits(element.unitrow) : string.Empty;
 
-                AdsPlotVariableTag tag1 = new AdsPlotVariableTag()
+                AdsPlotVariableTag tag = new AdsPlotVariableTag()
                 {
-                    ProfilePath = xmlString,
+                    ProfilePath = profilePath,
                     AxisName = name,
                     KeyName = key
                 };
 
-                if (element1 != null)
+                if (element != null)
                 {
                     selection.Add(new PlotVariableDescriptor()
                     {
-                        Path = element1.cxsPath,
-                        CurrentValue = element1.value,
+                        Path = element.cxsPath,
+                        CurrentValue = element.value,
                         ExposeAs = CxvVariableTypeCode.CxValue,
                         Column = -1,
                         Location = i,
-                        Units = displayUnits1,
-                        Tag = tag1
+                        Units = displayUnits,
+                        Tag = tag
                     });
                 }
 
