@@ -404,11 +404,11 @@ namespace WpfPLDryerBatch
             // node is set.
             _sTitle = _sTitle.Replace("%ID%", blockID);
 
-            string tempTitle = _sTitle;
+            string plotTitle = _sTitle;
             // The plot title is the text after the first colon of the tab title; with no colon
             // IndexOf returns -1, so the whole title is kept.
-            int index = tempTitle.IndexOf(':');
-            tempTitle = tempTitle.Substring(index + 1);
+            int index = plotTitle.IndexOf(':');
+            plotTitle = plotTitle.Substring(index + 1);
 
             string conStr = "";
             conStr += "Type:$" + sProfilePlot;
@@ -417,7 +417,7 @@ namespace WpfPLDryerBatch
                 conStr += "!VarPaths:$" + _VarNames + id;
                 conStr += "!YAxisNames:$" + id;
             }
-            conStr += "!PlotTitle:$" + tempTitle;
+            conStr += "!PlotTitle:$" + plotTitle;
             conStr += "!BlockPath:$" + blockID;
             conStr += "!TabTitle:$" + _sTitle;
             // Shows one Y axis per component, with the title on and the legend off, as the axis

@@ -509,13 +509,13 @@ namespace WpfPLDryerBatch
          _sTitle = $"{WpfPLDryerResources.BlockTitle} {WpfPLDryerResources.CustomTimeProfile}";
          // The title template holds the %ID% placeholder, which is replaced with the block ID.
          _sTitle = _sTitle.Replace("%ID%", blockID);
-         string sTitle111 = _sTitle;
+         string plotTitle = _sTitle;
 
          // must stop before :
-         int index = sTitle111.IndexOf(':');
+         int index = plotTitle.IndexOf(':');
 
          // truncate
-         sTitle111 = sTitle111.Substring(index + 1);
+         plotTitle = plotTitle.Substring(index + 1);
 
          string configValue = "";
          configValue += "Type:$" + sProfilePlot;
@@ -541,7 +541,7 @@ namespace WpfPLDryerBatch
                configValue += "!YAxisGroup:$" + displayItem;
             }
          }
-         configValue += "!PlotTitle:$" + sTitle111;
+         configValue += "!PlotTitle:$" + plotTitle;
          configValue += "!BlockPath:$" + blockID;
          configValue += "!TabTitle:$" + _sTitle;
          configValue += "!PlotSettings:$<Scpc ShowMultipleYAxes=\"true\">\r\n\t                    <OtherSettings>\r\n\t\t                    <ShowTitle>true</ShowTitle>\r\n\t\t                    <ShowLegend>true</ShowLegend>\r\n\t                    </OtherSettings>\r\n                    </Scpc>";

@@ -280,19 +280,19 @@ namespace WpfPLDryerBatch
 			// the label remains.
 			this._sTitle = WpfPLDryerResources.BlockTitle + " " + WpfPLDryerResources.SolidMoisture;
 			_sTitle = _sTitle.Replace("%ID%", blockId);
-			var _sTabTitle = _sTitle;
+			var plotTitle = _sTitle;
 			int pos = 0;
-			// The tab-style title is everything after the first colon. When there is no colon,
+			// The plot title is everything after the first colon. When there is no colon,
 			// IndexOf returns -1, so Substring(0) keeps the whole title. Example: "Block B1: Solid
 			// moisture" becomes " Solid moisture", with the leading space kept.
-			pos = _sTabTitle.IndexOf(':');
-			_sTabTitle = _sTabTitle.Substring(pos + 1);
+			pos = plotTitle.IndexOf(':');
+			plotTitle = plotTitle.Substring(pos + 1);
 			string sConfigString;
 			// Entries are joined as "Key:$value" and separated by "!". A value that contains "!"
 			// or ":$" would therefore change how the string is split.
 			sConfigString = "Type:$" + sProfilePlot;
 			sConfigString = sConfigString + "!VarPaths:$" + this._VarNames;
-			sConfigString = sConfigString + "!PlotTitle:$" + _sTabTitle;
+			sConfigString = sConfigString + "!PlotTitle:$" + plotTitle;
 			sConfigString = sConfigString + "!YAxisNames:$" + this._sYAxisName;
 			sConfigString = sConfigString + "!BlockPath:$" + blockId;
 			sConfigString = sConfigString + "!TabTitle:$" + this._sTitle;

@@ -140,12 +140,12 @@ namespace WpfPLDryerBatch
             this._sTitle = WpfPLDryerResources.BlockTitle + " " + WpfPLDryerResources.SolidTemperature;
             this._sTitle = this._sTitle.Replace("%ID%", strMyBlock);
 
-            string tempTitle = this._sTitle;
+            string plotTitle = this._sTitle;
             // Only the text after the first ':' of the title goes into PlotTitle; the full title
             // is still used for TabTitle. With no ':' IndexOf returns -1, so Substring(0) keeps
             // the whole title.
-            int pos = tempTitle.IndexOf(':');
-            tempTitle = tempTitle.Substring(pos + 1);
+            int pos = plotTitle.IndexOf(':');
+            plotTitle = plotTitle.Substring(pos + 1);
 
             // Builds "Key:$value" pairs joined by "!". For example
             // "Type:$TimePlot!VarPaths:$TSOLOUT!PlotTitle:$..." with the block id filling
@@ -153,7 +153,7 @@ namespace WpfPLDryerBatch
             string strPlTimeDefn = "";
             strPlTimeDefn = strPlTimeDefn + "Type:$" + this.sProfilePlot;
             strPlTimeDefn = strPlTimeDefn + "!VarPaths:$" + this._VarNames;
-            strPlTimeDefn = strPlTimeDefn + "!PlotTitle:$" + tempTitle;
+            strPlTimeDefn = strPlTimeDefn + "!PlotTitle:$" + plotTitle;
             strPlTimeDefn = strPlTimeDefn + "!YAxisNames:$" + this._sYAxisName;
             strPlTimeDefn = strPlTimeDefn + "!BlockPath:$" + strMyBlock;
             strPlTimeDefn = strPlTimeDefn + "!TabTitle:$" + this._sTitle;

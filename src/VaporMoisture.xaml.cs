@@ -314,31 +314,31 @@ namespace WpfPLDryerBatch
             // The block title resource carries an %ID% placeholder; it becomes the trimmed node
             // path from GetBlockID, or is removed when no CxsNode is set.
             _sTitle = _sTitle.Replace("%ID%", blockID);
-            string tabTitle = _sTitle;
-            int nPos = tabTitle.IndexOf(':');
-            // The tab title drops everything up to and including the first colon. With no colon
+            string plotTitle = _sTitle;
+            int nPos = plotTitle.IndexOf(':');
+            // The plot title drops everything up to and including the first colon. With no colon
             // IndexOf returns -1, so Substring(0) keeps the whole title.
-            tabTitle = tabTitle.Substring(nPos + 1);
+            plotTitle = plotTitle.Substring(nPos + 1);
 
             // The config string is a flat list of "Key:$value" pairs joined by '!', so no value
             // placed here may contain "!" or ":$" without breaking the split.
-            string xmlDef = "";
-            xmlDef += "Type:$" + sProfilePlot;
-            xmlDef += "!VarPaths:$" + _VarNames;
-            xmlDef += "!PlotTitle:$" + tabTitle;
-            xmlDef += "!YAxisNames:$" + _sYAxisName;
-            xmlDef += "!BlockPath:$" + blockID;
-            xmlDef += "!TabTitle:$" + _sTitle;
+            string configString = "";
+            configString += "Type:$" + sProfilePlot;
+            configString += "!VarPaths:$" + _VarNames;
+            configString += "!PlotTitle:$" + plotTitle;
+            configString += "!YAxisNames:$" + _sYAxisName;
+            configString += "!BlockPath:$" + blockID;
+            configString += "!TabTitle:$" + _sTitle;
             // These settings are passed as one embedded XML fragment; its whitespace is part of
             // the value.
-            xmlDef += "!PlotSettings:$" + "<Scpc ShowMultipleYAxes=\"true\">\r\n" +
+            configString += "!PlotSettings:$" + "<Scpc ShowMultipleYAxes=\"true\">\r\n" +
                       "\t                    <OtherSettings>\r\n" +
                       "\t\t                    <ShowTitle>true</ShowTitle>\r\n" +
                       "\t\t                    <ShowLegend>false</ShowLegend>\r\n" +
                       "\t                    </OtherSettings>\r\n" +
                       "                    </Scpc>";
 
-            _currentConfigValue = xmlDef;
+            _currentConfigValue = configString;
         }
 
         void IRibbonPlotWizardType.GetConfigData(ref string sConfigValue)

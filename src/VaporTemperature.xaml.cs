@@ -295,11 +295,11 @@ namespace WpfPLDryerBatch
             // %ID%: Vapor Temperature" for block B1 gives tab title "Block B1: Vapor Temperature"
             // and plot title " Vapor Temperature".
             _sTitle = _sTitle.Replace("%ID%", sBlkID);
-            string tabTitle = _sTitle;
+            string plotTitle = _sTitle;
             // Only the text after the first ':' of the tab title becomes the plot title; with no
             // ':' IndexOf gives -1, so Substring(0) keeps the whole title.
-            int idx = tabTitle.IndexOf(':');
-            tabTitle = tabTitle.Substring(idx + 1);
+            int idx = plotTitle.IndexOf(':');
+            plotTitle = plotTitle.Substring(idx + 1);
             string configstring = "";
             // Config is a '!'-separated list of "Key:$Value" pairs, so no value placed here may
             // itself contain "!" or ":$".
@@ -307,7 +307,7 @@ namespace WpfPLDryerBatch
             configstring += "!VarPaths:$" + _VarNames;
             configstring += "!nStage:$" + nStage.ToString();
 
-            configstring += "!PlotTitle:$" + tabTitle;
+            configstring += "!PlotTitle:$" + plotTitle;
             configstring += "!YAxisNames:$" + _sYAxisName;
             configstring += "!BlockPath:$" + sBlkID;
             configstring += "!TabTitle:$" + _sTitle;
