@@ -247,7 +247,7 @@ namespace WpfPLDryerBatch
 
       private string GetBlockID()
       {
-         string _blockID = "";
+         string blockID = "";
          CxsNode n = _nodeCxs as CxsNode;
          if (n != null)
          {
@@ -271,12 +271,12 @@ namespace WpfPLDryerBatch
                   path = path.Replace(s, "");
                }
 
-               _blockID = path;
+               blockID = path;
             }
             catch { }
          }
 
-         return _blockID;
+         return blockID;
       }
 
       void IRibbonPlotWizardType.ShowInputDialog()
@@ -284,24 +284,24 @@ namespace WpfPLDryerBatch
          // The config is cleared on entry, so a dialog closed without OK leaves GetConfigData
          // returning empty.
          _currentConfigValue = string.Empty;
-         PlotWizardTemplate wind = new PlotWizardTemplate();
-         wind.Content = this;
-         MMHelp.SetHelpFile(wind, _help.GetHelpFileName());
-         MMHelp.SetHelpId(wind, (int)_help.GetHelpID());
-         wind.Cursor = System.Windows.Input.Cursors.Arrow;
-         wind.WindowStartupLocation = WindowStartupLocation.CenterScreen;
+         PlotWizardTemplate frmPlotWizard = new PlotWizardTemplate();
+         frmPlotWizard.Content = this;
+         MMHelp.SetHelpFile(frmPlotWizard, _help.GetHelpFileName());
+         MMHelp.SetHelpId(frmPlotWizard, (int)_help.GetHelpID());
+         frmPlotWizard.Cursor = System.Windows.Input.Cursors.Arrow;
+         frmPlotWizard.WindowStartupLocation = WindowStartupLocation.CenterScreen;
          try
          {
-            wind.ShowDialog();
+            frmPlotWizard.ShowDialog();
          }
          catch (Exception)
          {
             // If ShowDialog throws, the window is closed here and the exception is not passed on.
-            wind.Close();
+            frmPlotWizard.Close();
          }
          // Detaching the control lets a later ShowInputDialog host it in a new window; a WPF
          // element can have only one logical parent.
-         wind.Content = null;
+         frmPlotWizard.Content = null;
       }
 
       RibbonControlType IRibbonPlotWizardType.GetFieldCtrlType(string sField)
@@ -398,22 +398,22 @@ namespace WpfPLDryerBatch
          CxsNode n = _nodeCxs as CxsNode;
          if (n == null)
             return;
-         string Path = n.Path;
-         List<string> AdsProfileNodeChildrens = GetAdsProfileNodeChildren(Path);
+         string path = n.Path;
+         List<string> adsProfileNodeChildren = GetAdsProfileNodeChildren(path);
          // Component-rate names must be in the map before display names are chosen below, or they
          // would be shown as raw names.
-         SetDicForDryer(AdsProfileNodeChildrens);
+         SetDicForDryer(adsProfileNodeChildren);
 
          ierror = 4;  //FAIL
          List<string> showVariables = new List<string>();
          // When the profile has no variables, every known display name is offered as the fallback.
-         if (AdsProfileNodeChildrens.Count == 0)
+         if (adsProfileNodeChildren.Count == 0)
          {
             showVariables = DryerBlockAdsVariableDisplayDic.Values.ToList();
          }
          else
          {
-            foreach (var variable in AdsProfileNodeChildrens)
+            foreach (var variable in adsProfileNodeChildren)
             {
                if (DryerBlockAdsVariableDisplayDic.Keys.Contains(variable))
                {
@@ -491,9 +491,9 @@ namespace WpfPLDryerBatch
             IAdbTop adbTop = SystemEnvironment.GetActiveDocAdbTop();
             IAccessor accessor = new Accessor();
             accessor.Attach(adbTop);
-            AccessorElement xp = accessor.ObjectAtPath(null, nodeBuilder.ToString());
-            var Children = accessor.Children(xp);
-            foreach (AccessorElement item in Children)
+            AccessorElement element = accessor.ObjectAtPath(null, nodeBuilder.ToString());
+            var children = accessor.Children(element);
+            foreach (AccessorElement item in children)
             {
                resultList.Add(item.attribute);
             }
@@ -556,26 +556,26 @@ namespace WpfPLDryerBatch
 
       private void ExecuteOKCommand(object sender, ExecutedRoutedEventArgs e)
       {
-         List<string> _curves = new List<string>();
+         List<string> curves = new List<string>();
          foreach (var item in CurveList.Curves)
          {
             if (item.IsChecked)
             {
-               _curves.Add(item.Text);
+               curves.Add(item.Text);
             }
             // Check marks are cleared after reading, so the next dialog starts with nothing
             // selected.
             item.IsChecked = false;
          }
-         _currentConfigValue = GetConfigString(_curves);
+         _currentConfigValue = GetConfigString(curves);
          _help.CloseForm(this, true);
       }
       private void CanExecuteOKCommand(object sender, CanExecuteRoutedEventArgs e)
       {
-         int _selCount = CurveList.GetSelectedCurves().Count();
+         int selectedCurveCount = CurveList.GetSelectedCurves().Count();
          // Keeps the select-all box in step with the individual check boxes every time the command
          // state is requeried.
-         if (_selCount == CurveList.Curves.Count)
+         if (selectedCurveCount == CurveList.Curves.Count)
          {
             CurveList.IsCheckAll = true;
          }
@@ -587,7 +587,7 @@ namespace WpfPLDryerBatch
          }
          // OK stays disabled until at least one curve is checked, so GetConfigString never
          // receives an empty list from OK.
-         e.CanExecute = _selCount != 0;
+         e.CanExecute = selectedCurveCount != 0;
       }
 
       private void ExecuteCancelCommand(object sender, ExecutedRoutedEventArgs e)
