@@ -306,7 +306,7 @@ namespace WpfPLDryerBatch
         /// </summary>
         private string GetBlockID()
         {
-            string m_BlockID = "";
+            string blockID = "";
             CxsNode curNode = _nodeCxs as CxsNode;
             if (curNode != null)
             {
@@ -331,14 +331,14 @@ namespace WpfPLDryerBatch
                         strPath = strPath.Replace(strRemove, "");
                     }
 
-                    m_BlockID = strPath;
+                    blockID = strPath;
                 }
                 catch
                 {
                 }
             }
 
-            return m_BlockID;
+            return blockID;
         }
 
         /// <summary>

@@ -56,7 +56,7 @@ namespace WpfPLDryerBatch
 			SetVariables();
 		}
 
-		#region Retuning Metadata Information
+		#region Returning Metadata Information
 
 		public void SetCaption(ref string caption)
 		{
